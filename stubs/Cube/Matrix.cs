@@ -84,6 +84,7 @@ namespace Cube
       return values;
     }
 
+    #region IDisposable implementation
     /// <summary>
     /// Closes the file.
     /// </summary>
@@ -91,5 +92,6 @@ namespace Cube
     {
       reader?.Dispose();
     }
+    #endregion
   }
 }

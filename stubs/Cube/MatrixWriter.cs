@@ -70,6 +70,7 @@ namespace Cube
 	writer.Write(values[i]);
     }
 
+    #region IDisposable implementation
     /// <summary>
     /// Finishes and closes the file.
     /// </summary>
@@ -77,5 +78,6 @@ namespace Cube
     {
       writer?.Dispose();
     }
+    #endregion
   }
 }
