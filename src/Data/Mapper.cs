@@ -22,10 +22,10 @@ namespace Data
 
     protected static void InitMapper()
     {
-      AssemblySettings a = new AssemblySettings();
-      ConfigureHandler h = new ConfigureHandler(Configure);
-      DomSqlMapBuilder d = new DomSqlMapBuilder();
-      _mapper = d.ConfigureAndWatch(a["SqlMap.config.dir"], h);
+      AssemblySettings settings = new AssemblySettings();
+      ConfigureHandler handler = new ConfigureHandler(Configure);
+      DomSqlMapBuilder builder = new DomSqlMapBuilder();
+      _mapper = builder.ConfigureAndWatch(settings["SqlMap.config.dir"], handler);
     }
 
     internal static ISqlMapper Instance()
